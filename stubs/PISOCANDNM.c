@@ -205,7 +205,6 @@ u32 CANDNM_ImportScanList(u8 BoardNo, u8 PortNo, u16 ListCount, u8 *DesMACIDList
         Conn *C = &D->c[ConnectionTypeList[i]];
         D->listed = 1;
         if (ConnectionTypeList[i] == 0) { D->epr = EPR_List[i]; continue; }
-        memset(C, 0, sizeof(Conn));
         C->on = 1; C->in = InputDataLenList[i]; C->out = OutputDataLenList[i]; C->epr = EPR_List[i];
     }
     return NoError;
@@ -257,12 +256,12 @@ u32 CANDNM_SetAttribute(u8 BoardNo, u8 PortNo, u8 DesMACID, u8 ClassID, u8 Insta
     Attr *A;
     ONBUS;
     A = find_attr(B, ClassID, InstanceID, AttributeID);
-    if (!A && B->nattr < MAXATTR) {
+    if (!A && B->nattr < MAXATTR && DataLen <= MAXLEN) {
         A = &B->attr[B->nattr++];
-        A->cls = ClassID; A->inst = InstanceID; A->attr = AttributeID; A->len = 0;
+        A->cls = ClassID; A->inst = InstanceID; A->attr = AttributeID;
     }
-    B->setres = SlaveRespError;
-    if (A && DataLen <= MAXLEN) { memcpy(A->data, DATA, DataLen); A->len = DataLen; B->setres = NoError; }
+    B->setres = A && DataLen <= MAXLEN ? NoError : SlaveRespError;
+    if (B->setres == NoError) { memcpy(A->data, DATA, DataLen); A->len = DataLen; }
     return NoError;
 }
 

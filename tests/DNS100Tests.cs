@@ -51,7 +51,8 @@ namespace Tests
         public void Board()
         {
             Setup(7);
-            Assert.NotEqual(0u, DNS100_GetDLLVersion() & DNS100_GetFirmwareVersion(0));
+            Assert.NotEqual(0u, DNS100_GetDLLVersion());
+            Assert.NotEqual(0u, DNS100_GetFirmwareVersion(0));
             Assert.Equal(BoardNumberError, DNS100_ActiveBoard(1));
             Ok(DNS100_WriteIOInputData(0, 7, Poll, new byte[] { 1, 2, 3, 4 }, 4));
             Ok(DNS100_ResetFirmware(0));

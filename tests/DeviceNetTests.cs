@@ -11,7 +11,7 @@ namespace Tests
     public class DeviceNetTests
     {
         const byte Poll = (byte)ConType.ConType_Poll, COS = (byte)ConType.ConType_COS;
-        byte[] macs = new byte[64], types = new byte[64];
+        byte[] macs = new byte[64], types = new byte[64], data = new byte[64];
         ushort[] ins = new ushort[64], outs = new ushort[64], eprs = new ushort[64];
         ushort count;
 
@@ -42,9 +42,9 @@ namespace Tests
         public void Boards()
         {
             byte total = 0;
-            byte[] ports = new byte[8];
-            Ok(CANDNM_TotalPISOCANDNMBoard(ref total, macs, ports));
-            Assert.Equal(new byte[] { 1, 0, 2 }, new[] { total, macs[0], ports[0] });
+            byte[] ids = new byte[8], ports = new byte[8];
+            Ok(CANDNM_TotalPISOCANDNMBoard(ref total, ids, ports));
+            Assert.Equal(new byte[] { 1, 0, 2 }, new[] { total, ids[0], ports[0] });
             uint vid = 0, did = 0, svid = 0, sdid = 0, aux = 0, irq = 0;
             Ok(CANDNM_GetBoardInf(0, ref vid, ref did, ref svid, ref sdid, ref aux, ref irq));
             Assert.NotEqual(0u, vid);
@@ -55,7 +55,8 @@ namespace Tests
         public void Port()
         {
             Setup(false);
-            Assert.NotEqual(0u, CANDNM_GetDLLVersion() & CANDNM_GetDNMXSPCVersion());
+            Assert.NotEqual(0u, CANDNM_GetDLLVersion());
+            Assert.NotEqual(0u, CANDNM_GetDNMXSPCVersion());
             Assert.Equal(CAN_PortNumberError, CANDNM_Active(0, 2));
             Ok(CANDNM_SetBaudRate(0, 0, 2));
             Ok(CANDNM_Close(0, 0));
@@ -161,8 +162,8 @@ namespace Tests
             Ok(CANDNM_IsSetAttributeOK(0, 0, 5));
             Ok(CANDNM_GetAttribute(0, 0, 5, 1, 1, 7));
             Ok(CANDNM_IsGetAttributeOK(0, 0, 5));
-            Ok(CANDNM_GetAttributeValue(0, 0, 5, macs, ref count));
-            Assert.Equal(new byte[] { 1, 2, 3 }, macs[..count]);
+            Ok(CANDNM_GetAttributeValue(0, 0, 5, data, ref count));
+            Assert.Equal(new byte[] { 1, 2, 3 }, data[..count]);
 
             Ok(CANDNM_GetAttribute(0, 0, 5, 1, 1, 8));
             Assert.Equal(DNMXS_SlaveRespError, CANDNM_IsGetAttributeOK(0, 0, 5));
@@ -179,10 +180,10 @@ namespace Tests
             Ok(CANDNM_WriteOutputData(0, 0, 10, Poll, 2, new byte[] { 7, 8 }));
             Assert.Equal(DNMXS_OutputDataLenError, CANDNM_WriteOutputData(0, 0, 5, Poll, 3, new byte[] { 1, 2, 3 }));
             Assert.Equal(DNMXS_COSNotAllocate, CANDNM_WriteOutputData(0, 0, 5, COS, 2, new byte[] { 1, 2 }));
-            Ok(CANDNM_ReadInputData(0, 0, 5, Poll, ref count, macs));
-            Assert.Equal(new byte[] { 17, 34, 0, 0 }, macs[..count]);
-            Ok(CANDNM_ReadInputData(0, 0, 10, Poll, ref count, macs));
-            Assert.Equal(new byte[] { 7, 8, 0, 0 }, macs[..count]);
+            Ok(CANDNM_ReadInputData(0, 0, 5, Poll, ref count, data));
+            Assert.Equal(new byte[] { 17, 34, 0, 0 }, data[..count]);
+            Ok(CANDNM_ReadInputData(0, 0, 10, Poll, ref count, data));
+            Assert.Equal(new byte[] { 7, 8, 0, 0 }, data[..count]);
         }
     }
 }
